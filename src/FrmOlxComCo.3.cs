@@ -1,0 +1,65 @@
+using Microsoft.CSharp.RuntimeBinder;
+using Obsalin;
+using Sunny.UI;
+using System;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+
+namespace Obsalin
+{
+    public partial class FrmOlxComCo : FrmWithCallBack
+    {
+        private static CallSite<Action<CallSite, object, Account, string>> menuCallSite;
+
+        private async void InitAdvancedSetting()
+        {
+            BtnProses.Enabled = true;
+            BtnActions.Enabled = true;
+            AddLog(BaseConfig.Current.ReadyToStart, "!अ$۷֜", true);
+            if (IsLastSessionNotCompleted)
+            {
+                IsLastSessionNotCompleted = false;
+                if (ShowAskDialog(
+                    "",
+                    BaseConfig.Current.SessionNotCompleted.Replace("", ToolName), UIStyle.Orange, true))
+                {
+                    BtnContinue.Visible = true;
+                    Log.Datas = Session.Logs;
+                    Log.AdaPerubahan = true;
+                    Result.Datas = Session.Results;
+                    Result.AdaPerubahan = true;
+                    if (menuCallSite == null)
+                    {
+                        Type binderHelper = typeof(FrmOlxComCo);
+                        CSharpArgumentInfo[] array = new CSharpArgumentInfo[3];
+                        array[0] = CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.None, null);
+                        array[1] = CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null);
+                        array[2] = CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null);
+                        menuCallSite = CallSite<Action<CallSite, object, Account, string>>.Create(Binder.InvokeMember(CSharpBinderFlags.ResultDiscarded, "", null, binderHelper, array));
+                    }
+                    menuCallSite.Target(menuCallSite, FrmMenu, Account, Result.Datas.Count.ToString());
+                    timerSaveSetting.Enabled = true;
+                    await Browser.InitDriver("");
+                }
+                else
+                {
+                    BtnContinue.Visible = false;
+                    Session.Page = 1;
+                    Session.ScrollKe = 1;
+                    Session.IsProcessing = false;
+                    Session.IsStopScroll = false;
+                    Session.Targets = new List<LeadTarget>();
+                    Session.Logs = new List<Log>();
+                    Session.Results = new List<Lead>();
+                    Log.Datas = Session.Logs;
+                    Log.AdaPerubahan = true;
+                    Result.Datas = Session.Results;
+                    Result.AdaPerubahan = true;
+                    Session.LastUpdate = DateTime.UtcNow;
+                    timerSaveSetting.Enabled = true;
+                    await Browser.InitDriver("");
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,309 @@
+using Newtonsoft.Json;
+using System;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Reflection;
+using System.Threading.Tasks;
+using WebView2.DevTools.Dom;
+
+namespace Obsalin
+{
+    public partial class FrmOlxComCo : FrmWithCallBack
+    {
+        public async void GetDetail()
+        {
+            int step = 0;
+            Session.LastProcess = "";
+            string tempStr = "";
+            try
+            {
+                step = 1;
+                var cntr = 0;
+                int total = Session.Targets.Count;
+                Invoke(new Action(() => Progres.Maximum = total));
+                step = 2;
+                var targets = Session.Targets.ToList();
+                foreach (var doc in targets)
+                {
+                    if (!Session.IsProcessing) { return; }
+                    step = 3;
+                    var leads = Mapster.TypeAdapter.Adapt<Lead>(doc);
+                    cntr++;
+                    tempStr = leads.Url;
+                    AddLog(string.Format(Module1.SERT("ﵛﴐﵝﴀﴈﵛﴑﵝﴏﵛﴒﵝﴉﴀﴚﴀﵛﴓﵝ", 1568210208), Sunny.UI.BaseConfig<CT>.Current.GetDetail, cntr, total, leads.Name), Module1.SERT("⦓⦴⦼⦵", 342960602), true);
+                    await Browser.NavigateAndWaitAsync(leads.Url, 30000);
+
+                    await Task.Delay(500);
+                    if (!Session.IsProcessing) { return; }
+                    step = 4;
+                    var memberPinBox = await WebView2Helper.FindElementSafe(Driver, Module1.SERT("ᙢᙢᘯᘸᘹᘹᘢᘣᘖᘍᘩᘬᘹᘬᙠᘬᘸᘹᙠᘤᘩᙰᙪᘯᘹᘣᘁᘢᘪᘤᘣᙪᘐ", 757274189), true);
+                    if (memberPinBox != null)
+                    {
+                        await memberPinBox.ClickAsync();
+                        var loginAsyncRes = await AutoLogin();
+                        if (!loginAsyncRes)
+                        {
+                            StopScrape();
+                            BtnContinue.Visible = true;
+                            AddLog(Sunny.UI.BaseConfig<CT>.Current.PleaseLogin, Module1.SERT("", 420281737), true);
+                            ShowWarningDialog(Sunny.UI.BaseConfig<CT>.Current.PleaseLogin, true);
+                            return;
+                        }
+                    }
+
+                    step = 5;
+                    var detailText = await WebView2Helper.FindElementSafe(Driver, Module1.SERT("磝磝碁碂碓碜碩碑碝碜碆碓碛碜碁磚碆碗碊碆磚磛磞磒磕碧碂碁磜磜磜磒碜碝磒碗碜碑碝碜碆碀碓碟碝碁磒碜碓碖碓磒碂碓碀碓磒碗碁碆碓磒碐砈碁碃碇碗碖碓磒磈磚磕磛碯", 1359182066), true);
+                    if (detailText != null)
+                    {
+                        AddLog(string.Format(Module1.SERT("ϨϊϛϫϊϛώφσΏϜϛϊϟΏϔΟϒΏΕΏϔΞϒΏ\u0382ΏϔΝϒ", 1259340719), step, leads.Url, Sunny.UI.BaseConfig<CT>.Current.DetailDataNotFound), Module1.SERT("\uEB48\uEB7E\uEB6D\uEB71", 1882647327), true);
+                        this.Session.Targets.RemoveAll(x => x.url == leads.Url);
+                    }
+                    else
+                    {
+                        step = 6;
+                        string userLink = "";
+                        var memberNameHref = await WebView2Helper.FindElementSafe(Driver, Module1.SERT("", 711867914), false);
+                        if (memberNameHref != null)
+                        {
+                            userLink = await memberNameHref.GetAttributeAsync<string>(Module1.SERT("숔숎숙숚", 945930876));
+                        }
+                        step = 7;
+                        if (string.IsNullOrEmpty(userLink))
+                        {
+                            var memberProfile = await WebView2Helper.FindElementSafe(Driver, Module1.SERT("⌢⌢⍬⍖⍮⍢⍣⍹⍬⍤⍣⍾⌥⍍⍥⍿⍨⍫⌡⌭〉⌢⍽⍿⍢⍫⍤⍡⍨⌢〉⌤⍐", 847454989), true);
+                            if (memberProfile != null)
+                            {
+                                userLink = await memberProfile.GetAttributeAsync<string>(Module1.SERT("ḇḝḊḉ", 544874095));
+                            }
+                        }
+                        step = 8;
+                        if (string.IsNullOrEmpty(userLink))
+                        {
+                            AddLog(string.Format(Module1.SERT("", 1770932604), step, leads.Url, Sunny.UI.BaseConfig<CT>.Current.LinkToUserNotFound), Module1.SERT("鯹鯎鯎鯓鯎", 1817877436), true);
+                            this.Session.Targets.RemoveAll(x => x.url == leads.Url);
+                        }
+                        else
+                        {
+                            step = 9;
+                            var addressElement = await WebView2Helper.FindElementSafe(Driver, Module1.SERT("", 1703469192), true);
+                            if (addressElement != null)
+                            {
+                                leads.Address = await addressElement.GetInnerTextAsync();
+                            }
+                            else
+                            {
+                                var driverFindTextRes = await WebView2Helper.FindElementSafe(Driver, Module1.SERT("", 834974722), true);
+                                if (driverFindTextRes != null)
+                                {
+                                    var detailElementRes = await driverFindTextRes.QuerySelectorAllAsync(Module1.SERT("슰슽슢", 612614868));
+                                    if (detailElementRes.Length == 2)
+                                    {
+                                        leads.Address = await WebView2Helper.GetText(detailElementRes[0], "");
+                                        leads.Address = leads.Address.Replace(Module1.SERT("", 1665770754), "").Trim();
+                                        var memberDetailDivRes = await driverFindTextRes.QuerySelectorAsync(Module1.SERT("", 162324076));
+                                        if (memberDetailDivRes != null)
+                                        {
+                                            var attrRes = await memberDetailDivRes.GetAttributeAsync<string>(Module1.SERT("邆邇邖", 1998491893));
+                                            if (!string.IsNullOrEmpty(attrRes))
+                                            {
+                                                if (!attrRes.Contains(Module1.SERT("⢒⢉⢃⢂⢁⢎⢉⢂⢃", 561391847)))
+                                                {
+                                                    leads.Latitude = Extensions.Split(StringHelper.GetBetween(attrRes, Module1.SERT("", 295356777), Module1.SERT("", 89829054)), Module1.SERT("솹솮쇟", 1864745372), StringSplitOptions.None).FirstOrDefault();
+                                                    leads.Longitude = Extensions.Split(StringHelper.GetBetween(attrRes, Module1.SERT("", 1756773130), Module1.SERT("ꘃꙉꙄꙋꙂꙐꙄꙂꙀ", 511813157)), Module1.SERT("곲곥겔", 1917889751), StringSplitOptions.None).LastOrDefault();
+                                                    if (!string.IsNullOrEmpty(leads.Latitude))
+                                                    {
+                                                        leads.Latitude = Extensions.Split(leads.Latitude, Module1.SERT("磘", 1089501438), StringSplitOptions.None)[0];
+                                                    }
+                                                    if (!string.IsNullOrEmpty(leads.Longitude))
+                                                    {
+                                                        leads.Longitude = Extensions.Split(leads.Longitude, Module1.SERT("ᶜ", 597761466), StringSplitOptions.None)[0];
+                                                    }
+                                                }
+                                            }
+                                        }
+                                    }
+                                }
+                            }
+
+                            step = 10;
+                            if (string.IsNullOrEmpty(leads.Address))
+                            {
+                                var memberPassportPicRes = await WebView2Helper.FindElementSafe(Driver, Module1.SERT("ୢୢବଖ\u0B0D\u0B29ବହବୠବସହୠତ\u0B29୰୪ଽିଢଫତଡନଁତଣଦଙଵହ୪ଐୢୣୣୢୣୣ", 1394608973), true);
+                                if (memberPassportPicRes != null)
+                                {
+                                    await memberPassportPicRes.ScrollIntoViewIfNeededAsync(null);
+                                    var addressParts = await memberPassportPicRes.QuerySelectorAllAsync(Module1.SERT("\uF350\uF35D\uF342", 933360436));
+                                    leads.Address = await WebView2Helper.GetText(addressParts[0], "");
+                                    leads.Address = leads.Address.Replace(Module1.SERT("", 1739666912), "").Trim();
+                                    var mapLink = await memberPassportPicRes.QuerySelectorAsync(Module1.SERT("젌절젂", 1545193573));
+                                    if (mapLink != null)
+                                    {
+                                        var pathRes = await mapLink.GetAttributeAsync<string>(Module1.SERT("", 1841183340));
+                                        if (!string.IsNullOrEmpty(pathRes))
+                                        {
+                                            if (!pathRes.Contains(Module1.SERT("", 1825690238)))
+                                            {
+                                                leads.Latitude = Extensions.Split(StringHelper.GetBetween(pathRes, Module1.SERT("", 1890433114), Module1.SERT("", 1780271721)), Module1.SERT("戣戴扅", 1557291526), StringSplitOptions.None).FirstOrDefault();
+                                                leads.Longitude = Extensions.Split(StringHelper.GetBetween(pathRes, Module1.SERT("", 861095331), Module1.SERT("", 100186806)), Module1.SERT("", 1442593684), StringSplitOptions.None).LastOrDefault();
+                                                if (!string.IsNullOrEmpty(leads.Latitude))
+                                                {
+                                                    leads.Latitude = Extensions.Split(leads.Latitude, Module1.SERT("㲋", 410139821), StringSplitOptions.None)[0];
+                                                }
+                                                if (!string.IsNullOrEmpty(leads.Longitude))
+                                                {
+                                                    leads.Longitude = Extensions.Split(leads.Longitude, Module1.SERT("Ӑ", 281150710), StringSplitOptions.None)[0];
+                                                }
+                                            }
+                                        }
+                                    }
+                                }
+                            }
+
+                            leads.Country = Module1.SERT("鈄钺钰钩鈀鈍鈔鈄鈄鉆钿椕楗楡楼楔欼", 1889314147);
+                            if (!string.IsNullOrEmpty(leads.Address))
+                            {
+                                var addarr = Extensions.Split(leads.Address, Module1.SERT("㴿㴳", 2103328019), StringSplitOptions.None);
+                                if (addarr.Length > 2)
+                                {
+                                    leads.State = addarr[addarr.Length - 1];
+                                    leads.State = System.Text.RegularExpressions.Regex.Replace(leads.State, @"[^a-zA-Z ]", "").Trim();
+                                    leads.City = addarr[addarr.Length - 2].Trim();
+                                }
+                                if (addarr.Length == 3)
+                                {
+                                    leads.Address = addarr[0];
+                                }
+                            }
+                            step = 11;
+                            leads.ExtId = Sunny.UI.CollectionsEx.Last(Extensions.Split(userLink, Module1.SERT("蓜", 1188791539), StringSplitOptions.None));
+                            var exists = Result.Datas.Where(x => x.ExtId == leads.ExtId).FirstOrDefault();
+                            if (exists != null)
+                            {
+                                AddLog(string.Format(Module1.SERT("ꟳꟑꟀ\uA7F0ꟑꟀꟕ\uA7DDꟘꞔꟇꟀꟑꟄꞔ꟏ꞄꟉꞔꞎꞔ꟏ꞅꟉꞔꞙꞔ꟏ꞆꟉ", 689547188), step, leads.Url, Sunny.UI.BaseConfig<CT>.Current.DuplicateData), Module1.SERT("\uE5A7\uE580\uE588\uE581", 991553006), true);
+                                this.Session.Targets.RemoveAll(x => x.url == leads.Url);
+                            }
+                            else
+                            {
+                                step = 12;
+                                string cookie = "";
+                                string dataUrl = Module1.SERT("", 310357494) + leads.ExtId;
+                                var apiUri = new Uri(dataUrl);
+
+                                var Cookies = new CookieContainer();
+                                using (var handler = new HttpClientHandler { CookieContainer = Cookies })
+                                {
+                                    using (var httpClient = new HttpClient(handler))
+                                    {
+                                        var CoreWebView2Cookies = await Browser.WebView.CoreWebView2.CookieManager.GetCookiesAsync(dataUrl);
+                                        foreach (var item in CoreWebView2Cookies)
+                                        {
+                                            var newCookie = new System.Net.Cookie(item.Name, item.Value, item.Path, item.Domain);
+                                            Cookies.Add(newCookie);
+                                        }
+                                        step = 13;
+                                        var response = await httpClient.GetAsync(dataUrl);
+                                        if (response.IsSuccessStatusCode)
+                                        {
+                                            cookie = await response.Content.ReadAsStringAsync();
+                                        }
+                                    }
+                                }
+
+                                step = 14;
+                                if (!cookie.Contains(leads.ExtId))
+                                {
+                                    AddLog(string.Format(Module1.SERT("", 172770076), step, leads.Url, userLink, Sunny.UI.BaseConfig<CT>.Current.UserIdNotFound), Module1.SERT("庣应应庉应", 950820582), true);
+                                }
+                                else
+                                {
+                                    step = 15;
+                                    var strReps = JsonConvert.DeserializeObject<OlxUser>(cookie);
+                                    leads.Name = strReps.data.name;
+                                    leads.Category = Session.Category;
+                                    leads.Phone = strReps.data.phone;
+                                    step = 16;
+                                    if (leads.Phone != null)
+                                    {
+                                        leads.Phone = leads.Phone.Replace(Module1.SERT("掎", 617440165), "").Replace(Module1.SERT("瀦", 1313763334), "");
+                                    }
+                                    step = 17;
+                                    if (strReps.data.images != null && strReps.data.images.Length > 0)
+                                    {
+                                        leads.Photo = strReps.data.images[0].url;
+                                    }
+                                    step = 18;
+                                    if (string.IsNullOrEmpty(leads.Address) && strReps.data.showroom_address != null)
+                                    {
+                                        var showroom = strReps.data.showroom_address;
+                                        leads.Address = string.Concat(new string[]
+                                        {
+                                            showroom.addressLine1,
+                                            Module1.SERT("ᮦ᮫ᮦ", 1732713350),
+                                            showroom.addressLine2,
+                                            Module1.SERT("컒컞", 1896926974),
+                                            showroom.locality,
+                                            Module1.SERT("ڲھ", 1750927006),
+                                            showroom.city,
+                                            Module1.SERT("蟡蟭", 2031978445),
+                                            showroom.state
+                                        });
+                                        leads.Postal = showroom.Pincode;
+                                        leads.Latitude = showroom.latitude;
+                                        leads.Longitude = showroom.longitude;
+                                    }
+                                    step = 19;
+                                    this.Session.Targets.RemoveAll(x => x.url == leads.Url);
+                                    Result.AddData(leads);
+                                    this.Session.LastUpdate = DateTime.Now;
+                                    SaveSession(false);
+                                    object menu = FrmMenu;
+                                    menu.GetType().InvokeMember(Module1.SERT("", 757435318), BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, menu, new object[] { Account, Result.Datas.Count.ToString() });
+                                    step = 20;
+                                    Invoke(new Action(() => Progres.Value = Progres.Value + 1));
+                                    step = 21;
+                                    if (Session.IsDebug)
+                                    {
+                                        AddLog(JsonConvert.SerializeObject(leads), Module1.SERT("騣騄騌騅", 1131125354), true);
+                                    }
+                                    if (!this.Session.IsProcessing) { return; }
+                                }
+                            }
+                        }
+                    }
+
+                    step = 22;
+                    RandomGenerator random7 = new RandomGenerator();
+                    int num = random7.RandomNumber(Session.Cfg.IntervalDetailMin, Session.Cfg.IntervalDetailMax);
+                    ShowWaiting(num);
+                    await Task.Delay(num * 1000);
+                }
+
+                step = 23;
+                StopScrape();
+                timerSaveSetting.Enabled = false;
+                this.Session.LastProcess = Module1.SERT("", 680031510);
+                this.Session.LastUpdate = DateTime.Now;
+                SaveSession(false);
+                step = 24;
+                var waitLimit = 10000;
+                var count = 0;
+                while (count < waitLimit / 100)
+                {
+                    if (Result.Datas.Count(x => x.Progres < 2) == 0) { break; }
+                    await Task.Delay(100);
+                    count++;
+                }
+                step = 25;
+                Browser.WebView.CoreWebView2.Navigate(tempStr);
+                var completed = Sunny.UI.BaseConfig<CT>.Current.Completed.Replace(Module1.SERT("ﵐﵿ﵄﵄﵇ﵥ﵊﵆﵎ﵖ", 1987902763), ToolName);
+                AddLog(completed, Module1.SERT("ⵃⵤ\u2D6Cⵥ", 1165896970), true);
+                ShowSuccessDialog(completed, true);
+            }
+            catch (Exception exAsync)
+            {
+                AddLog(string.Format(Module1.SERT("", 269477932), step, exAsync.Message), Module1.SERT("塅塲塲塯塲", 185817088), true);
+            }
+        }
+    }
+}

@@ -1,0 +1,126 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using AngleSharp.Dom;
+using Microsoft.Web.WebView2.Core;
+using Microsoft.Web.WebView2.DevToolsProtocolExtension;
+using Module1F3;
+using Obsalin;
+using SunnyUI;
+using Newtonsoft.Json;
+using static Module1F3.BSAlert;
+using static System.Windows.Forms.DataFormats;
+using Console = System.Console;
+using System.Text.RegularExpressions;
+using System.Linq;
+using System.Net.Mail;
+using AngleSharp.Text;
+using System.Windows.Forms;
+using System.Drawing;
+
+namespace Obsalin
+{
+    public partial class FrmOlxComCo : FrmWithCallBack
+    {
+        public async Task SetDataList(bool CallFromRefresh = false)
+        {
+            if (CallFromRefresh)
+            {
+                var rssData = await Common.PostRSS<List<List>>(new RequestParam
+                {
+                    ajax_id = "SortData",
+                    Data = RequestMethodHelper.SortData(CategoryMethod.OLX, ModelMethod.RssMain, new List<string> { ParamsKey.StatusIds }),
+                    Type = param_type.url
+                });
+                if (rssData.hasError || rssData.Value.Count < 1)
+                {
+                    AddLog(rssData.Msg);
+                    return;
+                }
+            }
+            var listFiles = await Common.PostRSS<List<List>>(new RequestParam
+            {
+                ajax_id = "SortData",
+                Data = RequestMethodHelper.SortData(CategoryMethod.OLX, ModelMethod.RssLater,
+                    new List<string> { ParamsKey.ErrorFile, ParamsKey.MissingFile }),
+                Type = param_type.url
+            });
+            if (listFiles.hasError || listFiles.Value.Count < 1)
+            {
+                AddLog(listFiles.Msg);
+                return;
+            }
+            var files = listFiles.Value;
+            if (rv_List.SelectedNodes.Count != files.Count)
+            {
+                var selectNode = rv_List.SelectedNode;
+                var path = rv_List.SelectedPath;
+                if (selectNode == null || selectNode.Parent == null)
+                {
+                    if (selectNode == null)
+                    {
+                        RunOnUiThread(rv_List.Nodes.Clear);
+                    }
+
+                    foreach (var list in files) RunOnUiThread(() => rv_List.Nodes.Add(list.Name));
+                    return;
+                }
+                List<string> olxs = new List<string>();
+                foreach (var list in files)
+                {
+                    RunOnUiThread(() =>
+                   {
+                       List<string> listFIle = t_black.Lines.Where(t => t.Match(@"(.+)/(.+)/(\d+)\.(php|html)")).Select(t => t.Match(@"(.+)/(.+)/(\d+)\.(php|html)").Get(3)).Distinct().ToList();
+                       var rvNode = rv_List.AddNode(list.Name);
+                       list.ListChild.ForEach(t => rvNode.AddNode(t, listFIle.Contains(t.Split('/').Get(2)) ? Color.Red : Color.Black));
+                   });
+                }
+
+                RunOnUiThread(() => rv_List.ExpandAll());
+                if (!selectNode.IsSelected)
+                {
+                    foreach (var rvNode in rv_List.SelectedNodes)
+                    {
+                        if (selectNode.Text == rvNode.Text)
+                        {
+                            selectNode = rvNode;
+                            break;
+                        }
+                    }
+
+                    RunOnUiThread(() => rv_List.SelectNode(selectNode));
+                }
+            }
+        }
+
+        #region Business
+
+#pragma warning restore 4014
+
+        public async void Start()
+        {
+            var startIndex = 0;
+            try
+            {
+                startIndex = 1;
+                await SetDataList();
+                startIndex = 2;
+                var refreshTime = 10000;
+                for (var i = 0; i < refreshTime / 100; i++) // đợi cho trình duyệt WebView hoàn toàn sẵn sàng
+                {
+                    if (Browser != null) break;
+                    await Task.Delay(100);
+                }
+
+                startIndex = 3;
+                await Browser.InitBrowser();
+            }
+            catch (Exception e)
+            {
+                AddLog($"Lỗi {startIndex} : {e.Message}", "Chờ 1 chút và khởi động lại app", true);
+            }
+        }
+
+        #endregion
+    }
+}
