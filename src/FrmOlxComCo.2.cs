@@ -7,10 +7,7 @@ using System.Threading;
 using System.Timers;
 using System.Windows.Forms;
 using Microsoft.Web.WebView2.Core;
-using Microsoft.Web.WebView2.DevTools.Dom;
-using Serenity;
 using Sunny.UI;
-using Z.ExtensionMethods;
 using Application = System.Windows.Forms.Application;
 using Timer = System.Windows.Forms.Timer;
 

@@ -15,13 +15,13 @@ namespace Obsalin
         {
             BtnProses.Enabled = true;
             BtnActions.Enabled = true;
-            AddLog(BaseConfig.Current.ReadyToStart, "!अ$۷֜", true);
+            AddLog(BaseConfig<CT>.Current.ReadyToStart, "!अ$۷֜", true);
             if (IsLastSessionNotCompleted)
             {
                 IsLastSessionNotCompleted = false;
                 if (ShowAskDialog(
                     "",
-                    BaseConfig.Current.SessionNotCompleted.Replace("", ToolName), UIStyle.Orange, true))
+                    BaseConfig<CT>.Current.SessionNotCompleted, UIStyle.Orange, true))
                 {
                     BtnContinue.Visible = true;
                     Log.Datas = Session.Logs;

@@ -1,20 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using AngleSharp.Dom;
 using Microsoft.Web.WebView2.Core;
-using Microsoft.Web.WebView2.DevToolsProtocolExtension;
 using Module1F3;
 using Obsalin;
-using SunnyUI;
 using Newtonsoft.Json;
-using static Module1F3.BSAlert;
 using static System.Windows.Forms.DataFormats;
 using Console = System.Console;
 using System.Text.RegularExpressions;
 using System.Linq;
 using System.Net.Mail;
-using AngleSharp.Text;
 using System.Windows.Forms;
 using System.Drawing;
 
@@ -70,9 +65,9 @@ namespace Obsalin
                 {
                     RunOnUiThread(() =>
                    {
-                       List<string> listFIle = t_black.Lines.Where(t => t.Match(@"(.+)/(.+)/(\d+)\.(php|html)")).Select(t => t.Match(@"(.+)/(.+)/(\d+)\.(php|html)").Get(3)).Distinct().ToList();
+                       List<string> listFIle = t_black.Lines.Where(t => Regex.IsMatch(t, @"(.+)/(.+)/(\d+)\.(php|html)")).Select(t => Regex.Match(t, @"(.+)/(.+)/(\d+)\.(php|html)").Groups[3].Value).Distinct().ToList();
                        var rvNode = rv_List.AddNode(list.Name);
-                       list.ListChild.ForEach(t => rvNode.AddNode(t, listFIle.Contains(t.Split('/').Get(2)) ? Color.Red : Color.Black));
+                       list.ListChild.ForEach(t => rvNode.AddNode(t, listFIle.Contains(t.Split('/').ElementAtOrDefault(2)) ? Color.Red : Color.Black));
                    });
                 }
 
@@ -114,6 +109,8 @@ namespace Obsalin
 
                 startIndex = 3;
                 await Browser.InitBrowser();
+                InitFilterUrl();
+                InitAdvancedSetting();
             }
             catch (Exception e)
             {
