@@ -2,8 +2,12 @@
  * Each job of the plug-in, through AppPlugin as the example host makes and starts it.
  */
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
 using System.Threading;
 using System.Windows.Forms;
 using Example;
@@ -61,6 +65,47 @@ namespace Obsalin.Tests
         }
 
         private AppSession Saved() => JsonConvert.DeserializeObject<AppSession>(File.ReadAllText(Form.SessionFile));
+
+        /// <summary>A saved session whose run did not finish: these pages of the site are left, with 1 s pauses.</summary>
+        private AppSession Unfinished(params string[] urls)
+        {
+            var session = new AppSession("test", "", new AppSettings { IntervalDetailMin = 1, IntervalDetailMax = 1 });
+            session.Targets.AddRange(urls.Select(u => new LeadTarget { url = u, name = "Page " + u.Split('/').Last() }));
+            return session;
+        }
+
+        /// <summary>Serves tests' copy of stubs/site on 127.0.0.1 and notes each path asked for.</summary>
+        private sealed class Site : IDisposable
+        {
+            private readonly HttpListener listener = new HttpListener();
+            public readonly List<string> Asked = new List<string>();
+            public readonly string Root;
+
+            public Site()
+            {
+                var free = new TcpListener(IPAddress.Loopback, 0);
+                free.Start();
+                Root = $"http://127.0.0.1:{((IPEndPoint)free.LocalEndpoint).Port}/";
+                free.Stop();
+                listener.Prefixes.Add(Root);
+                listener.Start();
+                Task.Run(async () =>
+                {
+                    while (listener.IsListening)
+                    {
+                        var context = await listener.GetContextAsync();
+                        lock (Asked) Asked.Add(context.Request.Url.AbsolutePath);
+                        var page = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "site", Path.GetFileName(context.Request.Url.AbsolutePath));
+                        var body = File.Exists(page) ? File.ReadAllBytes(page) : new byte[0];
+                        context.Response.StatusCode = body.Length > 0 ? 200 : 404;
+                        context.Response.OutputStream.Write(body, 0, body.Length);
+                        context.Response.Close();
+                    }
+                });
+            }
+
+            public void Dispose() => listener.Close();
+        }
 
         public void Dispose()
         {
@@ -121,6 +166,7 @@ namespace Obsalin.Tests
             plugin.Stop();
             Assert.True(Form.IsDisposed);
             Assert.False(Saved().IsProcessing);
+            Assert.Equal(CT.Current.ReadyToStart, Saved().Logs.Single().Message);
         }
 
         [Fact]
@@ -153,6 +199,95 @@ namespace Obsalin.Tests
             Assert.Equal("Registros", Form.TabLogs.Text);
             Assert.Equal("Mensaje", ((DataGridView)Form.Log.Controls[0]).Columns["Message"].HeaderText);
             Assert.Equal(CT.Current.Start, Form.BtnProses.Text);
+        }
+        [Fact]
+        public void ContinueWalksEveryTargetAndSavesTheFinishedSession()
+        {
+            using (var site = new Site())
+            {
+                Started(Unfinished(site.Root + "item1.html", site.Root + "item2.html"));
+                Form.BtnContinue.PerformClick();
+                Pump(() => Form.Session.Targets.Count == 0 && !Form.Session.IsProcessing);
+                Assert.Equal(new[] { "/item1.html", "/item2.html" }, site.Asked.Take(2));
+                Assert.Single(Form.Log.Datas, l => l.Message.Contains("item1.html"));
+                Assert.Single(Form.Log.Datas, l => l.Message.Contains("item2.html"));
+                Assert.Empty(Saved().Targets);
+                Assert.Equal(CT.Current.Start, Form.BtnProses.Text);
+            }
+        }
+
+        [Fact]
+        public void FilteredTargetIsNotFetched()
+        {
+            using (var site = new Site())
+            {
+                var saved = Unfinished(site.Root + "item2.html");
+                saved.Cfg.FilterUrls = "*/nothing\n*item2*";
+                Started(saved);
+                Form.BtnContinue.PerformClick();
+                Pump(() => Form.Session.Targets.Count == 0 && !Form.Session.IsProcessing);
+                Assert.DoesNotContain("/item2.html", site.Asked);
+            }
+        }
+
+        [Fact]
+        public void StopWhileProcessingKeepsTheTargetsLeft()
+        {
+            using (var site = new Site())
+            {
+                var saved = Unfinished(site.Root + "item1.html", site.Root + "item2.html");
+                saved.Cfg.IntervalDetailMin = saved.Cfg.IntervalDetailMax = 30;
+                Started(saved);
+                Form.BtnContinue.PerformClick();
+                Pump(() => Form.Session.Targets.Count == 1);
+                Form.BtnProses.PerformClick();
+                Assert.False(Form.Session.IsProcessing);
+                Assert.Equal(site.Root + "item2.html", Saved().Targets.Single().url);
+            }
+        }
+
+        [Fact]
+        public void YesToTheQuestionRestoresTheSessionAndReportsTheCount()
+        {
+            var saved = Unfinished("file:///nowhere.html");
+            saved.Logs.Add(new Log { Message = "earlier" });
+            saved.Results.Add(new Lead { Name = "Carlos" });
+            Started(saved);
+            Pump(() => Form.BtnContinue.Visible);
+            Assert.Equal("earlier", Form.Log.Datas.Single().Message);
+            Assert.Equal("Carlos", Form.Result.Datas.Single().Name);
+            Assert.Equal("1", menu.Count);
+        }
+
+        [Fact]
+        public void NoToTheQuestionStartsACleanSession()
+        {
+            var saved = Unfinished("file:///nowhere.html");
+            saved.Logs.Add(new Log { Message = "earlier" });
+            answer = DialogResult.No;
+            Started(saved);
+            Pump(() => Form.Session.Targets.Count == 0);
+            Assert.Empty(Form.Log.Datas);
+            Assert.False(Form.BtnContinue.Visible);
+        }
+
+        [Fact]
+        public void AutoLoginSubmitsTheAccountOnlyWhenItHasOne()
+        {
+            using (var site = new Site())
+            {
+                Started();
+                var autoLogin = typeof(FrmOlxComCo).GetMethod("AutoLogin", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                var shown = Form.Browser.NavigateAndWaitAsync(site.Root + "login.html", 5000);
+                Pump(() => shown.IsCompleted);
+                Assert.False(((Task<bool>)autoLogin.Invoke(Form, null)).Result);
+                Form.Session.Cfg.Username = "ana@example.com";
+                Form.Session.Cfg.Password = "secret";
+                var login = (Task<bool>)autoLogin.Invoke(Form, null);
+                Pump(() => login.IsCompleted);
+                Assert.True(login.Result);
+                Assert.StartsWith("/index.html", site.Asked.Last());
+            }
         }
     }
 }
