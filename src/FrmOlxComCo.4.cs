@@ -100,7 +100,7 @@ namespace Obsalin
                                     if (detailElementRes.Length == 2)
                                     {
                                         leads.Address = await WebView2Helper.GetText(detailElementRes[0], "");
-                                        leads.Address = leads.Address.Replace(Module1.SERT("", 1665770754), "").Trim();
+                                        leads.Address = leads.Address.Trim();
                                         var memberDetailDivRes = await driverFindTextRes.QuerySelectorAsync(Module1.SERT("", 162324076));
                                         if (memberDetailDivRes != null)
                                         {
@@ -135,7 +135,7 @@ namespace Obsalin
                                     await memberPassportPicRes.ScrollIntoViewIfNeededAsync(null);
                                     var addressParts = await memberPassportPicRes.QuerySelectorAllAsync(Module1.SERT("\uF350\uF35D\uF342", 933360436));
                                     leads.Address = await WebView2Helper.GetText(addressParts[0], "");
-                                    leads.Address = leads.Address.Replace(Module1.SERT("", 1739666912), "").Trim();
+                                    leads.Address = leads.Address.Trim();
                                     var mapLink = await memberPassportPicRes.QuerySelectorAsync(Module1.SERT("젌절젂", 1545193573));
                                     if (mapLink != null)
                                     {
