@@ -19,7 +19,8 @@ namespace Obsalin
             ShowInTaskbar = false;
             Size = new Size(460, 90);
             Controls.Add(text);
-            timer.Tick += (s, e) => { timer.Dispose(); Close(); };
+            // Dispose rather than Close, which Mono ignores while another window is modal.
+            timer.Tick += (s, e) => { timer.Dispose(); Dispose(); };
         }
 
         public string Label { get => text.Text; set => text.Text = value; }
