@@ -134,7 +134,7 @@ namespace Obsalin
                                 {
                                     await memberPassportPicRes.ScrollIntoViewIfNeededAsync(null);
                                     var addressParts = await memberPassportPicRes.QuerySelectorAllAsync(Module1.SERT("\uF350\uF35D\uF342", 933360436));
-                                    leads.Address = await WebView2Helper.GetText(addressParts[0], "");
+                                    leads.Address = await WebView2Helper.GetText(addressParts.FirstOrDefault(), "");
                                     leads.Address = leads.Address.Trim();
                                     var mapLink = await memberPassportPicRes.QuerySelectorAsync(Module1.SERT("젌절젂", 1545193573));
                                     if (mapLink != null)
@@ -167,7 +167,7 @@ namespace Obsalin
                                 if (addarr.Length > 2)
                                 {
                                     leads.State = addarr[addarr.Length - 1];
-                                    leads.State = System.Text.RegularExpressions.Regex.Replace(leads.State, @"[^a-zA-Z ]", "").Trim();
+                                    leads.State = System.Text.RegularExpressions.Regex.Replace(leads.State, @"[^\p{L} ]", "").Trim();
                                     leads.City = addarr[addarr.Length - 2].Trim();
                                 }
                                 if (addarr.Length == 3)

@@ -61,6 +61,7 @@ namespace Obsalin
                     return;
                 }
                 List<string> olxs = new List<string>();
+                RunOnUiThread(rv_List.Nodes.Clear);
                 foreach (var list in files)
                 {
                     RunOnUiThread(() =>

@@ -156,6 +156,13 @@ namespace Obsalin.Tests
             Form.rv_List.Nodes.Clear();
             Form.BtnRefreshList.PerformClick();
             Pump(() => Form.rv_List.Nodes.Count == 2);
+
+            // With a list's file selected, the lists come again with their files, once each.
+            Form.rv_List.Nodes.RemoveAt(1);
+            Form.rv_List.SelectNode(Form.rv_List.Nodes[0].Nodes.Add("co/autos/101.html"));
+            Form.BtnRefreshList.PerformClick();
+            Pump(() => Form.rv_List.Nodes.Cast<TreeNode>().Last().Nodes.Count == 1);
+            Assert.Equal(new[] { 2, 1 }, Form.rv_List.Nodes.Cast<TreeNode>().Select(n => n.Nodes.Count));
         }
 
         [Fact]
