@@ -53,14 +53,14 @@ namespace Obsalin
     {
       if (!String.IsNullOrEmpty(Session.Cfg.FilterUrls))
       {
-        string[] FilterUrls =
+        string[] filterUrls =
           Session.Cfg.FilterUrls.Split(
             new[]
             {
               "\r\n", "\r", "\n"
             }, StringSplitOptions.None);
         Browser.InitFilterUrl(
-          FilterUrls, CoreWebView2WebResourceContext.All);
+          filterUrls, CoreWebView2WebResourceContext.All);
       }
     }
     private void ResetForm()
@@ -88,7 +88,7 @@ namespace Obsalin
       SaveSession(false);
     }
 
-    private void IncPregress()
+    private void IncProgress()
     {
       this.Progres.Value = this.Progres.Value+1;
     }

@@ -15,34 +15,34 @@ namespace Obsalin
         {
             int step = 0;
             Session.LastProcess = "";
-            string tempStr = "";
+            string lastUrl = "";
             try
             {
                 step = 1;
-                var cntr = 0;
+                var counter = 0;
                 int total = Session.Targets.Count;
                 Invoke(new Action(() => Progres.Maximum = total));
                 step = 2;
                 var targets = Session.Targets.ToList();
-                foreach (var doc in targets)
+                foreach (var target in targets)
                 {
                     if (!Session.IsProcessing) { return; }
                     step = 3;
-                    var leads = Mapster.TypeAdapter.Adapt<Lead>(doc);
-                    cntr++;
-                    tempStr = leads.Url;
-                    AddLog(string.Format(Module1.SERT("ﵛﴐﵝﴀﴈﵛﴑﵝﴏﵛﴒﵝﴉﴀﴚﴀﵛﴓﵝ", 1568210208), Sunny.UI.BaseConfig<CT>.Current.GetDetail, cntr, total, leads.Name), Module1.SERT("⦓⦴⦼⦵", 342960602), true);
-                    await Browser.NavigateAndWaitAsync(leads.Url, 30000);
+                    var lead = Mapster.TypeAdapter.Adapt<Lead>(target);
+                    counter++;
+                    lastUrl = lead.Url;
+                    AddLog(string.Format(Module1.SERT("ﵛﴐﵝﴀﴈﵛﴑﵝﴏﵛﴒﵝﴉﴀﴚﴀﵛﴓﵝ", 1568210208), Sunny.UI.BaseConfig<CT>.Current.GetDetail, counter, total, lead.Name), Module1.SERT("⦓⦴⦼⦵", 342960602), true);
+                    await Browser.NavigateAndWaitAsync(lead.Url, 30000);
 
                     await Task.Delay(500);
                     if (!Session.IsProcessing) { return; }
                     step = 4;
-                    var memberPinBox = await WebView2Helper.FindElementSafe(Driver, Module1.SERT("ᙢᙢᘯᘸᘹᘹᘢᘣᘖᘍᘩᘬᘹᘬᙠᘬᘸᘹᙠᘤᘩᙰᙪᘯᘹᘣᘁᘢᘪᘤᘣᙪᘐ", 757274189), true);
-                    if (memberPinBox != null)
+                    var loginButton = await WebView2Helper.FindElementSafe(Driver, Module1.SERT("ᙢᙢᘯᘸᘹᘹᘢᘣᘖᘍᘩᘬᘹᘬᙠᘬᘸᘹᙠᘤᘩᙰᙪᘯᘹᘣᘁᘢᘪᘤᘣᙪᘐ", 757274189), true);
+                    if (loginButton != null)
                     {
-                        await memberPinBox.ClickAsync();
-                        var loginAsyncRes = await AutoLogin();
-                        if (!loginAsyncRes)
+                        await loginButton.ClickAsync();
+                        var isLoggedIn = await AutoLogin();
+                        if (!isLoggedIn)
                         {
                             StopScrape();
                             BtnContinue.Visible = true;
@@ -53,35 +53,35 @@ namespace Obsalin
                     }
 
                     step = 5;
-                    var detailText = await WebView2Helper.FindElementSafe(Driver, Module1.SERT("磝磝碁碂碓碜碩碑碝碜碆碓碛碜碁磚碆碗碊碆磚磛磞磒磕碧碂碁磜磜磜磒碜碝磒碗碜碑碝碜碆碀碓碟碝碁磒碜碓碖碓磒碂碓碀碓磒碗碁碆碓磒碐砈碁碃碇碗碖碓磒磈磚磕磛碯", 1359182066), true);
-                    if (detailText != null)
+                    var noDetailNotice = await WebView2Helper.FindElementSafe(Driver, Module1.SERT("磝磝碁碂碓碜碩碑碝碜碆碓碛碜碁磚碆碗碊碆磚磛磞磒磕碧碂碁磜磜磜磒碜碝磒碗碜碑碝碜碆碀碓碟碝碁磒碜碓碖碓磒碂碓碀碓磒碗碁碆碓磒碐砈碁碃碇碗碖碓磒磈磚磕磛碯", 1359182066), true);
+                    if (noDetailNotice != null)
                     {
-                        AddLog(string.Format(Module1.SERT("ϨϊϛϫϊϛώφσΏϜϛϊϟΏϔΟϒΏΕΏϔΞϒΏ\u0382ΏϔΝϒ", 1259340719), step, leads.Url, Sunny.UI.BaseConfig<CT>.Current.DetailDataNotFound), Module1.SERT("\uEB48\uEB7E\uEB6D\uEB71", 1882647327), true);
-                        this.Session.Targets.RemoveAll(x => x.url == leads.Url);
+                        AddLog(string.Format(Module1.SERT("ϨϊϛϫϊϛώφσΏϜϛϊϟΏϔΟϒΏΕΏϔΞϒΏ\u0382ΏϔΝϒ", 1259340719), step, lead.Url, Sunny.UI.BaseConfig<CT>.Current.DetailDataNotFound), Module1.SERT("\uEB48\uEB7E\uEB6D\uEB71", 1882647327), true);
+                        this.Session.Targets.RemoveAll(x => x.url == lead.Url);
                     }
                     else
                     {
                         step = 6;
                         string userLink = "";
-                        var memberNameHref = await WebView2Helper.FindElementSafe(Driver, Module1.SERT("", 711867914), false);
-                        if (memberNameHref != null)
+                        var userLinkElement = await WebView2Helper.FindElementSafe(Driver, Module1.SERT("", 711867914), false);
+                        if (userLinkElement != null)
                         {
-                            userLink = await memberNameHref.GetAttributeAsync<string>(Module1.SERT("숔숎숙숚", 945930876));
+                            userLink = await userLinkElement.GetAttributeAsync<string>(Module1.SERT("숔숎숙숚", 945930876));
                         }
                         step = 7;
                         if (string.IsNullOrEmpty(userLink))
                         {
-                            var memberProfile = await WebView2Helper.FindElementSafe(Driver, Module1.SERT("⌢⌢⍬⍖⍮⍢⍣⍹⍬⍤⍣⍾⌥⍍⍥⍿⍨⍫⌡⌭〉⌢⍽⍿⍢⍫⍤⍡⍨⌢〉⌤⍐", 847454989), true);
-                            if (memberProfile != null)
+                            var profileLink = await WebView2Helper.FindElementSafe(Driver, Module1.SERT("⌢⌢⍬⍖⍮⍢⍣⍹⍬⍤⍣⍾⌥⍍⍥⍿⍨⍫⌡⌭〉⌢⍽⍿⍢⍫⍤⍡⍨⌢〉⌤⍐", 847454989), true);
+                            if (profileLink != null)
                             {
-                                userLink = await memberProfile.GetAttributeAsync<string>(Module1.SERT("ḇḝḊḉ", 544874095));
+                                userLink = await profileLink.GetAttributeAsync<string>(Module1.SERT("ḇḝḊḉ", 544874095));
                             }
                         }
                         step = 8;
                         if (string.IsNullOrEmpty(userLink))
                         {
-                            AddLog(string.Format(Module1.SERT("", 1770932604), step, leads.Url, Sunny.UI.BaseConfig<CT>.Current.LinkToUserNotFound), Module1.SERT("鯹鯎鯎鯓鯎", 1817877436), true);
-                            this.Session.Targets.RemoveAll(x => x.url == leads.Url);
+                            AddLog(string.Format(Module1.SERT("", 1770932604), step, lead.Url, Sunny.UI.BaseConfig<CT>.Current.LinkToUserNotFound), Module1.SERT("鯹鯎鯎鯓鯎", 1817877436), true);
+                            this.Session.Targets.RemoveAll(x => x.url == lead.Url);
                         }
                         else
                         {
@@ -89,35 +89,35 @@ namespace Obsalin
                             var addressElement = await WebView2Helper.FindElementSafe(Driver, Module1.SERT("", 1703469192), true);
                             if (addressElement != null)
                             {
-                                leads.Address = await addressElement.GetInnerTextAsync();
+                                lead.Address = await addressElement.GetInnerTextAsync();
                             }
                             else
                             {
-                                var driverFindTextRes = await WebView2Helper.FindElementSafe(Driver, Module1.SERT("", 834974722), true);
-                                if (driverFindTextRes != null)
+                                var locationSection = await WebView2Helper.FindElementSafe(Driver, Module1.SERT("", 834974722), true);
+                                if (locationSection != null)
                                 {
-                                    var detailElementRes = await driverFindTextRes.QuerySelectorAllAsync(Module1.SERT("슰슽슢", 612614868));
-                                    if (detailElementRes.Length == 2)
+                                    var locationParts = await locationSection.QuerySelectorAllAsync(Module1.SERT("슰슽슢", 612614868));
+                                    if (locationParts.Length == 2)
                                     {
-                                        leads.Address = await WebView2Helper.GetText(detailElementRes[0], "");
-                                        leads.Address = leads.Address.Trim();
-                                        var memberDetailDivRes = await driverFindTextRes.QuerySelectorAsync(Module1.SERT("", 162324076));
-                                        if (memberDetailDivRes != null)
+                                        lead.Address = await WebView2Helper.GetText(locationParts[0], "");
+                                        lead.Address = lead.Address.Trim();
+                                        var mapElement = await locationSection.QuerySelectorAsync(Module1.SERT("", 162324076));
+                                        if (mapElement != null)
                                         {
-                                            var attrRes = await memberDetailDivRes.GetAttributeAsync<string>(Module1.SERT("邆邇邖", 1998491893));
-                                            if (!string.IsNullOrEmpty(attrRes))
+                                            var mapAttribute = await mapElement.GetAttributeAsync<string>(Module1.SERT("邆邇邖", 1998491893));
+                                            if (!string.IsNullOrEmpty(mapAttribute))
                                             {
-                                                if (!attrRes.Contains(Module1.SERT("⢒⢉⢃⢂⢁⢎⢉⢂⢃", 561391847)))
+                                                if (!mapAttribute.Contains(Module1.SERT("⢒⢉⢃⢂⢁⢎⢉⢂⢃", 561391847)))
                                                 {
-                                                    leads.Latitude = Extensions.Split(StringHelper.GetBetween(attrRes, Module1.SERT("", 295356777), Module1.SERT("", 89829054)), Module1.SERT("솹솮쇟", 1864745372), StringSplitOptions.None).FirstOrDefault();
-                                                    leads.Longitude = Extensions.Split(StringHelper.GetBetween(attrRes, Module1.SERT("", 1756773130), Module1.SERT("ꘃꙉꙄꙋꙂꙐꙄꙂꙀ", 511813157)), Module1.SERT("곲곥겔", 1917889751), StringSplitOptions.None).LastOrDefault();
-                                                    if (!string.IsNullOrEmpty(leads.Latitude))
+                                                    lead.Latitude = Extensions.Split(StringHelper.GetBetween(mapAttribute, Module1.SERT("", 295356777), Module1.SERT("", 89829054)), Module1.SERT("솹솮쇟", 1864745372), StringSplitOptions.None).FirstOrDefault();
+                                                    lead.Longitude = Extensions.Split(StringHelper.GetBetween(mapAttribute, Module1.SERT("", 1756773130), Module1.SERT("ꘃꙉꙄꙋꙂꙐꙄꙂꙀ", 511813157)), Module1.SERT("곲곥겔", 1917889751), StringSplitOptions.None).LastOrDefault();
+                                                    if (!string.IsNullOrEmpty(lead.Latitude))
                                                     {
-                                                        leads.Latitude = Extensions.Split(leads.Latitude, Module1.SERT("磘", 1089501438), StringSplitOptions.None)[0];
+                                                        lead.Latitude = Extensions.Split(lead.Latitude, Module1.SERT("磘", 1089501438), StringSplitOptions.None)[0];
                                                     }
-                                                    if (!string.IsNullOrEmpty(leads.Longitude))
+                                                    if (!string.IsNullOrEmpty(lead.Longitude))
                                                     {
-                                                        leads.Longitude = Extensions.Split(leads.Longitude, Module1.SERT("ᶜ", 597761466), StringSplitOptions.None)[0];
+                                                        lead.Longitude = Extensions.Split(lead.Longitude, Module1.SERT("ᶜ", 597761466), StringSplitOptions.None)[0];
                                                     }
                                                 }
                                             }
@@ -127,32 +127,32 @@ namespace Obsalin
                             }
 
                             step = 10;
-                            if (string.IsNullOrEmpty(leads.Address))
+                            if (string.IsNullOrEmpty(lead.Address))
                             {
-                                var memberPassportPicRes = await WebView2Helper.FindElementSafe(Driver, Module1.SERT("ୢୢବଖ\u0B0D\u0B29ବହବୠବସହୠତ\u0B29୰୪ଽିଢଫତଡନଁତଣଦଙଵହ୪ଐୢୣୣୢୣୣ", 1394608973), true);
-                                if (memberPassportPicRes != null)
+                                var addressSection = await WebView2Helper.FindElementSafe(Driver, Module1.SERT("ୢୢବଖ\u0B0D\u0B29ବହବୠବସହୠତ\u0B29୰୪ଽିଢଫତଡନଁତଣଦଙଵହ୪ଐୢୣୣୢୣୣ", 1394608973), true);
+                                if (addressSection != null)
                                 {
-                                    await memberPassportPicRes.ScrollIntoViewIfNeededAsync(null);
-                                    var addressParts = await memberPassportPicRes.QuerySelectorAllAsync(Module1.SERT("\uF350\uF35D\uF342", 933360436));
-                                    leads.Address = await WebView2Helper.GetText(addressParts.FirstOrDefault(), "");
-                                    leads.Address = leads.Address.Trim();
-                                    var mapLink = await memberPassportPicRes.QuerySelectorAsync(Module1.SERT("젌절젂", 1545193573));
+                                    await addressSection.ScrollIntoViewIfNeededAsync(null);
+                                    var addressParts = await addressSection.QuerySelectorAllAsync(Module1.SERT("\uF350\uF35D\uF342", 933360436));
+                                    lead.Address = await WebView2Helper.GetText(addressParts.FirstOrDefault(), "");
+                                    lead.Address = lead.Address.Trim();
+                                    var mapLink = await addressSection.QuerySelectorAsync(Module1.SERT("젌절젂", 1545193573));
                                     if (mapLink != null)
                                     {
-                                        var pathRes = await mapLink.GetAttributeAsync<string>(Module1.SERT("", 1841183340));
-                                        if (!string.IsNullOrEmpty(pathRes))
+                                        var mapHref = await mapLink.GetAttributeAsync<string>(Module1.SERT("", 1841183340));
+                                        if (!string.IsNullOrEmpty(mapHref))
                                         {
-                                            if (!pathRes.Contains(Module1.SERT("", 1825690238)))
+                                            if (!mapHref.Contains(Module1.SERT("", 1825690238)))
                                             {
-                                                leads.Latitude = Extensions.Split(StringHelper.GetBetween(pathRes, Module1.SERT("", 1890433114), Module1.SERT("", 1780271721)), Module1.SERT("戣戴扅", 1557291526), StringSplitOptions.None).FirstOrDefault();
-                                                leads.Longitude = Extensions.Split(StringHelper.GetBetween(pathRes, Module1.SERT("", 861095331), Module1.SERT("", 100186806)), Module1.SERT("", 1442593684), StringSplitOptions.None).LastOrDefault();
-                                                if (!string.IsNullOrEmpty(leads.Latitude))
+                                                lead.Latitude = Extensions.Split(StringHelper.GetBetween(mapHref, Module1.SERT("", 1890433114), Module1.SERT("", 1780271721)), Module1.SERT("戣戴扅", 1557291526), StringSplitOptions.None).FirstOrDefault();
+                                                lead.Longitude = Extensions.Split(StringHelper.GetBetween(mapHref, Module1.SERT("", 861095331), Module1.SERT("", 100186806)), Module1.SERT("", 1442593684), StringSplitOptions.None).LastOrDefault();
+                                                if (!string.IsNullOrEmpty(lead.Latitude))
                                                 {
-                                                    leads.Latitude = Extensions.Split(leads.Latitude, Module1.SERT("㲋", 410139821), StringSplitOptions.None)[0];
+                                                    lead.Latitude = Extensions.Split(lead.Latitude, Module1.SERT("㲋", 410139821), StringSplitOptions.None)[0];
                                                 }
-                                                if (!string.IsNullOrEmpty(leads.Longitude))
+                                                if (!string.IsNullOrEmpty(lead.Longitude))
                                                 {
-                                                    leads.Longitude = Extensions.Split(leads.Longitude, Module1.SERT("Ӑ", 281150710), StringSplitOptions.None)[0];
+                                                    lead.Longitude = Extensions.Split(lead.Longitude, Module1.SERT("Ӑ", 281150710), StringSplitOptions.None)[0];
                                                 }
                                             }
                                         }
@@ -160,83 +160,83 @@ namespace Obsalin
                                 }
                             }
 
-                            leads.Country = Module1.SERT("鈄钺钰钩鈀鈍鈔鈄鈄鉆钿椕楗楡楼楔欼", 1889314147);
-                            if (!string.IsNullOrEmpty(leads.Address))
+                            lead.Country = Module1.SERT("鈄钺钰钩鈀鈍鈔鈄鈄鉆钿椕楗楡楼楔欼", 1889314147);
+                            if (!string.IsNullOrEmpty(lead.Address))
                             {
-                                var addarr = Extensions.Split(leads.Address, Module1.SERT("㴿㴳", 2103328019), StringSplitOptions.None);
-                                if (addarr.Length > 2)
+                                var addressItems = Extensions.Split(lead.Address, Module1.SERT("㴿㴳", 2103328019), StringSplitOptions.None);
+                                if (addressItems.Length > 2)
                                 {
-                                    leads.State = addarr[addarr.Length - 1];
-                                    leads.State = System.Text.RegularExpressions.Regex.Replace(leads.State, @"[^\p{L} ]", "").Trim();
-                                    leads.City = addarr[addarr.Length - 2].Trim();
+                                    lead.State = addressItems[addressItems.Length - 1];
+                                    lead.State = System.Text.RegularExpressions.Regex.Replace(lead.State, @"[^\p{L} ]", "").Trim();
+                                    lead.City = addressItems[addressItems.Length - 2].Trim();
                                 }
-                                if (addarr.Length == 3)
+                                if (addressItems.Length == 3)
                                 {
-                                    leads.Address = addarr[0];
+                                    lead.Address = addressItems[0];
                                 }
                             }
                             step = 11;
-                            leads.ExtId = Sunny.UI.CollectionsEx.Last(Extensions.Split(userLink, Module1.SERT("蓜", 1188791539), StringSplitOptions.None));
-                            var exists = Result.Datas.Where(x => x.ExtId == leads.ExtId).FirstOrDefault();
+                            lead.ExtId = Sunny.UI.CollectionsEx.Last(Extensions.Split(userLink, Module1.SERT("蓜", 1188791539), StringSplitOptions.None));
+                            var exists = Result.Datas.Where(x => x.ExtId == lead.ExtId).FirstOrDefault();
                             if (exists != null)
                             {
-                                AddLog(string.Format(Module1.SERT("ꟳꟑꟀ\uA7F0ꟑꟀꟕ\uA7DDꟘꞔꟇꟀꟑꟄꞔ꟏ꞄꟉꞔꞎꞔ꟏ꞅꟉꞔꞙꞔ꟏ꞆꟉ", 689547188), step, leads.Url, Sunny.UI.BaseConfig<CT>.Current.DuplicateData), Module1.SERT("\uE5A7\uE580\uE588\uE581", 991553006), true);
-                                this.Session.Targets.RemoveAll(x => x.url == leads.Url);
+                                AddLog(string.Format(Module1.SERT("ꟳꟑꟀ\uA7F0ꟑꟀꟕ\uA7DDꟘꞔꟇꟀꟑꟄꞔ꟏ꞄꟉꞔꞎꞔ꟏ꞅꟉꞔꞙꞔ꟏ꞆꟉ", 689547188), step, lead.Url, Sunny.UI.BaseConfig<CT>.Current.DuplicateData), Module1.SERT("\uE5A7\uE580\uE588\uE581", 991553006), true);
+                                this.Session.Targets.RemoveAll(x => x.url == lead.Url);
                             }
                             else
                             {
                                 step = 12;
-                                string cookie = "";
-                                string dataUrl = Module1.SERT("", 310357494) + leads.ExtId;
+                                string userJson = "";
+                                string dataUrl = Module1.SERT("", 310357494) + lead.ExtId;
                                 var apiUri = new Uri(dataUrl);
 
-                                var Cookies = new CookieContainer();
-                                using (var handler = new HttpClientHandler { CookieContainer = Cookies })
+                                var cookies = new CookieContainer();
+                                using (var handler = new HttpClientHandler { CookieContainer = cookies })
                                 {
                                     using (var httpClient = new HttpClient(handler))
                                     {
-                                        var CoreWebView2Cookies = await Browser.WebView.CoreWebView2.CookieManager.GetCookiesAsync(dataUrl);
-                                        foreach (var item in CoreWebView2Cookies)
+                                        var browserCookies = await Browser.WebView.CoreWebView2.CookieManager.GetCookiesAsync(dataUrl);
+                                        foreach (var item in browserCookies)
                                         {
                                             var newCookie = new System.Net.Cookie(item.Name, item.Value, item.Path, item.Domain);
-                                            Cookies.Add(newCookie);
+                                            cookies.Add(newCookie);
                                         }
                                         step = 13;
                                         var response = await httpClient.GetAsync(dataUrl);
                                         if (response.IsSuccessStatusCode)
                                         {
-                                            cookie = await response.Content.ReadAsStringAsync();
+                                            userJson = await response.Content.ReadAsStringAsync();
                                         }
                                     }
                                 }
 
                                 step = 14;
-                                if (!cookie.Contains(leads.ExtId))
+                                if (!userJson.Contains(lead.ExtId))
                                 {
-                                    AddLog(string.Format(Module1.SERT("", 172770076), step, leads.Url, userLink, Sunny.UI.BaseConfig<CT>.Current.UserIdNotFound), Module1.SERT("庣应应庉应", 950820582), true);
+                                    AddLog(string.Format(Module1.SERT("", 172770076), step, lead.Url, userLink, Sunny.UI.BaseConfig<CT>.Current.UserIdNotFound), Module1.SERT("庣应应庉应", 950820582), true);
                                 }
                                 else
                                 {
                                     step = 15;
-                                    var strReps = JsonConvert.DeserializeObject<OlxUser>(cookie);
-                                    leads.Name = strReps.data.name;
-                                    leads.Category = Session.Category;
-                                    leads.Phone = strReps.data.phone;
+                                    var user = JsonConvert.DeserializeObject<OlxUser>(userJson);
+                                    lead.Name = user.data.name;
+                                    lead.Category = Session.Category;
+                                    lead.Phone = user.data.phone;
                                     step = 16;
-                                    if (leads.Phone != null)
+                                    if (lead.Phone != null)
                                     {
-                                        leads.Phone = leads.Phone.Replace(Module1.SERT("掎", 617440165), "").Replace(Module1.SERT("瀦", 1313763334), "");
+                                        lead.Phone = lead.Phone.Replace(Module1.SERT("掎", 617440165), "").Replace(Module1.SERT("瀦", 1313763334), "");
                                     }
                                     step = 17;
-                                    if (strReps.data.images != null && strReps.data.images.Length > 0)
+                                    if (user.data.images != null && user.data.images.Length > 0)
                                     {
-                                        leads.Photo = strReps.data.images[0].url;
+                                        lead.Photo = user.data.images[0].url;
                                     }
                                     step = 18;
-                                    if (string.IsNullOrEmpty(leads.Address) && strReps.data.showroom_address != null)
+                                    if (string.IsNullOrEmpty(lead.Address) && user.data.showroom_address != null)
                                     {
-                                        var showroom = strReps.data.showroom_address;
-                                        leads.Address = string.Concat(new string[]
+                                        var showroom = user.data.showroom_address;
+                                        lead.Address = string.Concat(new string[]
                                         {
                                             showroom.addressLine1,
                                             Module1.SERT("ᮦ᮫ᮦ", 1732713350),
@@ -248,13 +248,13 @@ namespace Obsalin
                                             Module1.SERT("蟡蟭", 2031978445),
                                             showroom.state
                                         });
-                                        leads.Postal = showroom.Pincode;
-                                        leads.Latitude = showroom.latitude;
-                                        leads.Longitude = showroom.longitude;
+                                        lead.Postal = showroom.Pincode;
+                                        lead.Latitude = showroom.latitude;
+                                        lead.Longitude = showroom.longitude;
                                     }
                                     step = 19;
-                                    this.Session.Targets.RemoveAll(x => x.url == leads.Url);
-                                    Result.AddData(leads);
+                                    this.Session.Targets.RemoveAll(x => x.url == lead.Url);
+                                    Result.AddData(lead);
                                     this.Session.LastUpdate = DateTime.Now;
                                     SaveSession(false);
                                     object menu = FrmMenu;
@@ -264,7 +264,7 @@ namespace Obsalin
                                     step = 21;
                                     if (Session.IsDebug)
                                     {
-                                        AddLog(JsonConvert.SerializeObject(leads), Module1.SERT("騣騄騌騅", 1131125354), true);
+                                        AddLog(JsonConvert.SerializeObject(lead), Module1.SERT("騣騄騌騅", 1131125354), true);
                                     }
                                     if (!this.Session.IsProcessing) { return; }
                                 }
@@ -273,8 +273,8 @@ namespace Obsalin
                     }
 
                     step = 22;
-                    RandomGenerator random7 = new RandomGenerator();
-                    int num = random7.RandomNumber(Session.Cfg.IntervalDetailMin, Session.Cfg.IntervalDetailMax);
+                    RandomGenerator random = new RandomGenerator();
+                    int num = random.RandomNumber(Session.Cfg.IntervalDetailMin, Session.Cfg.IntervalDetailMax);
                     ShowWaiting(num);
                     await Task.Delay(num * 1000);
                 }
@@ -295,14 +295,14 @@ namespace Obsalin
                     count++;
                 }
                 step = 25;
-                Browser.WebView.CoreWebView2.Navigate(tempStr);
+                Browser.WebView.CoreWebView2.Navigate(lastUrl);
                 var completed = Sunny.UI.BaseConfig<CT>.Current.Completed.Replace(Module1.SERT("ﵐﵿ﵄﵄﵇ﵥ﵊﵆﵎ﵖ", 1987902763), ToolName);
                 AddLog(completed, Module1.SERT("ⵃⵤ\u2D6Cⵥ", 1165896970), true);
                 ShowSuccessDialog(completed, true);
             }
-            catch (Exception exAsync)
+            catch (Exception ex)
             {
-                AddLog(string.Format(Module1.SERT("", 269477932), step, exAsync.Message), Module1.SERT("塅塲塲塯塲", 185817088), true);
+                AddLog(string.Format(Module1.SERT("", 269477932), step, ex.Message), Module1.SERT("塅塲塲塯塲", 185817088), true);
             }
         }
     }

@@ -66,9 +66,9 @@ namespace Obsalin
                 {
                     RunOnUiThread(() =>
                    {
-                       List<string> listFIle = t_black.Lines.Where(t => Regex.IsMatch(t, @"(.+)/(.+)/(\d+)\.(php|html)")).Select(t => Regex.Match(t, @"(.+)/(.+)/(\d+)\.(php|html)").Groups[3].Value).Distinct().ToList();
+                       List<string> blackIds = t_black.Lines.Where(t => Regex.IsMatch(t, @"(.+)/(.+)/(\d+)\.(php|html)")).Select(t => Regex.Match(t, @"(.+)/(.+)/(\d+)\.(php|html)").Groups[3].Value).Distinct().ToList();
                        var rvNode = rv_List.AddNode(list.Name);
-                       list.ListChild.ForEach(t => rvNode.AddNode(t, listFIle.Contains(t.Split('/').ElementAtOrDefault(2)) ? Color.Red : Color.Black));
+                       list.ListChild.ForEach(t => rvNode.AddNode(t, blackIds.Contains(t.Split('/').ElementAtOrDefault(2)) ? Color.Red : Color.Black));
                    });
                 }
 
@@ -95,27 +95,27 @@ namespace Obsalin
 
         public async void Start()
         {
-            var startIndex = 0;
+            var step = 0;
             try
             {
-                startIndex = 1;
+                step = 1;
                 await SetDataList();
-                startIndex = 2;
-                var refreshTime = 10000;
-                for (var i = 0; i < refreshTime / 100; i++) // đợi cho trình duyệt WebView hoàn toàn sẵn sàng
+                step = 2;
+                var waitLimit = 10000;
+                for (var i = 0; i < waitLimit / 100; i++) // đợi cho trình duyệt WebView hoàn toàn sẵn sàng
                 {
                     if (Browser != null) break;
                     await Task.Delay(100);
                 }
 
-                startIndex = 3;
+                step = 3;
                 await Browser.InitBrowser();
                 InitFilterUrl();
                 InitAdvancedSetting();
             }
             catch (Exception e)
             {
-                AddLog($"Lỗi {startIndex} : {e.Message}", "Chờ 1 chút và khởi động lại app", true);
+                AddLog($"Lỗi {step} : {e.Message}", "Chờ 1 chút và khởi động lại app", true);
             }
         }
 

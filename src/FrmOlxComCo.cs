@@ -132,7 +132,7 @@ namespace Obsalin
         /// </summary>
         public void ShowWaiting(int inSecond)
         {
-            this.Invoke(new Action(() => { Waiting inWaiting = new Waiting() { Label = $"Melanjutkan proses otomatis di SiCepat dalam {inSecond} detik lagi ..." }; inWaiting.Show(this); inWaiting.WorkDuration = inSecond * 1000; }));
+            this.Invoke(new Action(() => { Waiting waiting = new Waiting() { Label = $"Melanjutkan proses otomatis di SiCepat dalam {inSecond} detik lagi ..." }; waiting.Show(this); waiting.WorkDuration = inSecond * 1000; }));
         }
 
 
