@@ -30,12 +30,11 @@ namespace Obsalin
                     Result.AdaPerubahan = true;
                     if (menuCallSite == null)
                     {
-                        Type context = typeof(FrmOlxComCo);
                         CSharpArgumentInfo[] argumentInfo = new CSharpArgumentInfo[3];
                         argumentInfo[0] = CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.None, null);
                         argumentInfo[1] = CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null);
                         argumentInfo[2] = CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null);
-                        menuCallSite = CallSite<Action<CallSite, object, Account, string>>.Create(Binder.InvokeMember(CSharpBinderFlags.ResultDiscarded, "", null, context, argumentInfo));
+                        menuCallSite = CallSite<Action<CallSite, object, Account, string>>.Create(Binder.InvokeMember(CSharpBinderFlags.ResultDiscarded, "", null, typeof(FrmOlxComCo), argumentInfo));
                     }
                     menuCallSite.Target(menuCallSite, FrmMenu, Account, Result.Datas.Count.ToString());
                     timerSaveSetting.Enabled = true;

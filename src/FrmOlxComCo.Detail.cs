@@ -198,8 +198,7 @@ namespace Obsalin
                                         var browserCookies = await Browser.WebView.CoreWebView2.CookieManager.GetCookiesAsync(dataUrl);
                                         foreach (var item in browserCookies)
                                         {
-                                            var newCookie = new System.Net.Cookie(item.Name, item.Value, item.Path, item.Domain);
-                                            cookies.Add(newCookie);
+                                            cookies.Add(new System.Net.Cookie(item.Name, item.Value, item.Path, item.Domain));
                                         }
                                         step = 13;
                                         var response = await httpClient.GetAsync(dataUrl);

@@ -49,7 +49,6 @@ namespace Obsalin
             if (rv_List.SelectedNodes.Count != files.Count)
             {
                 var selectNode = rv_List.SelectedNode;
-                var path = rv_List.SelectedPath;
                 if (selectNode == null || selectNode.Parent == null)
                 {
                     if (selectNode == null)
@@ -60,7 +59,6 @@ namespace Obsalin
                     foreach (var list in files) RunOnUiThread(() => rv_List.Nodes.Add(list.Name));
                     return;
                 }
-                List<string> olxs = new List<string>();
                 RunOnUiThread(rv_List.Nodes.Clear);
                 foreach (var list in files)
                 {
@@ -90,8 +88,6 @@ namespace Obsalin
         }
 
         #region Business
-
-#pragma warning restore 4014
 
         public async void Start()
         {

@@ -84,7 +84,6 @@ namespace Obsalin
     public class ListTreeView : TreeView
     {
         public List<TreeNode> SelectedNodes => Nodes.Cast<TreeNode>().ToList();
-        public string SelectedPath => SelectedNode?.FullPath;
 
         public TreeNode AddNode(string text) => Nodes.Add(text);
 
