@@ -1,5 +1,4 @@
 using Microsoft.CSharp.RuntimeBinder;
-using Obsalin;
 using Sunny.UI;
 using System;
 using System.Collections.Generic;

@@ -1,15 +1,5 @@
 using System;
-using System.ComponentModel;
-using System.Linq;
-using System.Net.Http;
-using System.Net.Http.Headers;
-using System.Threading;
-using System.Timers;
-using System.Windows.Forms;
 using Microsoft.Web.WebView2.Core;
-using Sunny.UI;
-using Application = System.Windows.Forms.Application;
-using Timer = System.Windows.Forms.Timer;
 
 namespace Obsalin
 {

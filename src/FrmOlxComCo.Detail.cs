@@ -5,7 +5,6 @@ using System.Net;
 using System.Net.Http;
 using System.Reflection;
 using System.Threading.Tasks;
-using WebView2.DevTools.Dom;
 
 namespace Obsalin
 {

@@ -1,16 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Microsoft.Web.WebView2.Core;
 using Module1F3;
-using Obsalin;
-using Newtonsoft.Json;
-using static System.Windows.Forms.DataFormats;
-using Console = System.Console;
 using System.Text.RegularExpressions;
 using System.Linq;
-using System.Net.Mail;
-using System.Windows.Forms;
 using System.Drawing;
 
 namespace Obsalin

@@ -5,8 +5,6 @@
  */
 using Newtonsoft.Json;
 using System;
-using System.ComponentModel;
-using System.Diagnostics;
 using System.IO;
 using System.Threading.Tasks;
 using System.Windows.Forms;
